@@ -28,12 +28,12 @@ namespace MediaManager
 		/// Setting the flag stops base.Register from scheduling a cleanup while this registration
 		/// is in progress; it is reset afterwards. If base.Register throws, the flag stays set.
 		/// </summary>
-		public override void Register<TMessage>(object recipient, object token, bool receiveDerivedMessagesToo, Action<TMessage> action)
+		public override void Register<TMessage>(object recipient, object token, bool receiveDerivedMessagesToo, Action<TMessage> action, bool keepTargetAlive = false)
 		{
 			if (_isCleanupRegisteredFI != null)
 				_isCleanupRegisteredFI.SetValue(this, true); // to prevent collection modification in Register meanwhile enumeration in Cleanup
 			
-			base.Register(recipient, token, receiveDerivedMessagesToo, action);
+			base.Register(recipient, token, receiveDerivedMessagesToo, action, keepTargetAlive);
 			
 			if (_isCleanupRegisteredFI != null)
 				_isCleanupRegisteredFI.SetValue(this, false);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ManagedInterfaces.Utils;
 using MediaManager.Model;
 using MediaManager.Utils;
 

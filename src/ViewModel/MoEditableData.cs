@@ -664,8 +664,8 @@ namespace MediaManager.ViewModel
                 var newFile = FileUtils.GetFinalPath(file.Device, Path.Combine(Path.GetDirectoryName(oldFile), FileUtils.AssureValidName(name) + Path.GetExtension(oldFile)));
                 // Mark file to prevent circular update
 
-                Messenger.Default.Send(new IgnorePathMessage(oldFile, timeout: 30));
-                Messenger.Default.Send(new IgnorePathMessage(newFile, timeout: 30));
+                Messenger.Default.Send(new IgnorePathMessage(oldFile, secondsToIgnore: 30));
+                Messenger.Default.Send(new IgnorePathMessage(newFile, secondsToIgnore: 30));
 
                 // The move must come after both ignore messages, or the watcher could see the
                 // rename as an outside change before it is told to skip it.

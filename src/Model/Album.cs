@@ -1,0 +1,7 @@
+namespace MediaManager.Model
+{
+	public class Album : EntityBase, INamedEntity
+	{
+		public string Name { get; set; }
+	}
+}

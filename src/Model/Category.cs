@@ -1,0 +1,7 @@
+namespace MediaManager.Model
+{
+	public class Category : EntityBase, INamedEntity
+	{
+		public string Name { get; set; }
+	}
+}

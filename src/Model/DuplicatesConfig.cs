@@ -1,0 +1,18 @@
+namespace MediaManager.Model
+{
+	/// <summary>
+	/// Tells which files count as duplicates of each other.
+	/// </summary>
+	public class DuplicatesConfig
+	{
+		/// <summary>
+		/// Music files are duplicates when their artist and title match, normalized.
+		/// </summary>
+		public static DuplicatesConfig MusicDuplicates { get; } = new DuplicatesConfig();
+
+		internal string GetKey(MediaFile file)
+		{
+			return NormalizedString.Normalize(file.Artist) + "\n" + file.NormalizedTitle?.Normalized;
+		}
+	}
+}
