@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using GalaSoft.MvvmLight.Messaging;
 using MediaManager;
+using MediaManager.Data;
 using MediaManager.Model;
 using Xunit;
 
@@ -10,7 +13,8 @@ using Xunit;
 namespace MediaManager.Tests
 {
     /// <summary>
-    /// Does the host's part once, and gives each test a temporary folder on a device.
+    /// Does the host's part once, and gives each test a temporary folder on a device and the
+    /// DataUpdateMessages sent meanwhile.
     /// </summary>
     public class TestHost : IDisposable
     {
@@ -25,10 +29,12 @@ namespace MediaManager.Tests
             Folder = Directory.CreateTempSubdirectory("mm-test").FullName;
             Device = new Device { Name = "Test device" };
             Device.RootDirectories.Add(new RootDirectory(Folder));
+            Messenger.Default.Register<DataUpdateMessage>(this, MessengerTokens.DataUpdate, m => Updates.Add(m));
         }
 
         public string Folder { get; }
         public Device Device { get; }
+        public List<DataUpdateMessage> Updates { get; } = new List<DataUpdateMessage>();
 
         /// <summary>
         /// A media file that exists on disk in the folder and belongs to the device.
@@ -53,6 +59,7 @@ namespace MediaManager.Tests
 
         public void Dispose()
         {
+            Messenger.Default.Unregister(this);
             Directory.Delete(Folder, true);
         }
     }

@@ -6,13 +6,13 @@ namespace MediaManager.Model
 	public class DuplicatesConfig
 	{
 		/// <summary>
-		/// Music files are duplicates when their artist and title match, normalized.
+		/// Music files are duplicates when their artist and title (else file name) match, normalized.
 		/// </summary>
 		public static DuplicatesConfig MusicDuplicates { get; } = new DuplicatesConfig();
 
 		internal string GetKey(MediaFile file)
 		{
-			return NormalizedString.Normalize(file.Artist) + "\n" + file.NormalizedTitle?.Normalized;
+			return NormalizedString.Normalize(file.Artist) + "\n" + (file.NormalizedTitle ?? file.PathInfo.Name).Normalized;
 		}
 	}
 }
