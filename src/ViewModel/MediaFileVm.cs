@@ -32,7 +32,7 @@ namespace MediaManager.ViewModel
             this.editableData = new MoEditableData(mediaFile);
         }
 
-        internal static IImageCacheProvider ImageCacheProvider { get; set; }
+        internal static IImageCacheProvider ImageCacheProvider { get; set; } = new ImageCacheProvider();
 
         public new MediaFile Entity => base.Entity as MediaFile;
         public MoEditableData EditableData => editableData ?? (editableData = new MoEditableData(Entity));
