@@ -155,6 +155,12 @@ public class EditingTests : TestHost
         Assert.Equal("Song (Live)", songData.Title);
         Assert.Equal(("Pilot (1)", null), (episode.Target.PureTitle, episode.Target.TitleSuffix));
         Assert.Equal("Pilot (1)", episodeData.Title);
+
+        var live = NewMediaFile("c.mp3", pureTitle: "Song");
+        live.TitleSuffix = "(Live)";
+        var liveData = new MoEditableData(live);
+        liveData.Title = "Song";
+        Assert.Equal("Song", liveData.Title);
     }
 
     [Fact]

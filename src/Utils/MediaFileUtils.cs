@@ -8,7 +8,7 @@ namespace MediaManager.Utils
 
 		/// <summary>
 		/// Splits a trailing bracketed part off the title: "Song (Live)" gives "(Live)" and the
-		/// pure title "Song". A title without one gives null and the title itself.
+		/// pure title "Song". A title without one gives the empty string and the title itself.
 		/// </summary>
 		public static string GetSuffix(string title, out string pureTitle)
 		{
@@ -16,7 +16,7 @@ namespace MediaManager.Utils
 			if (match == null || !match.Success)
 			{
 				pureTitle = title;
-				return null;
+				return string.Empty;
 			}
 			pureTitle = match.Groups[1].Value.Trim();
 			return match.Groups[2].Value;
