@@ -41,7 +41,7 @@ namespace MediaManager
 
 		public RootDirectory RootDirectory { get; }
 
-		public string FullPath { get { return fullPathNormalized.Original; } }
+		public string FullPath { get { return fullPathNormalized?.Original; } }
 
 		/// <summary>
 		/// Walking up stops at the root directory (null), not at the drive.

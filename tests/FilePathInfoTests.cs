@@ -33,6 +33,7 @@ public class FilePathInfoTests : TestHost
         file.Path = Folder + "x" + Path.DirectorySeparatorChar + "c.mp3";
         Assert.Null(file.PathInfo.RootDirectory);
         Assert.Same(NormalizedString.Empty, file.PathInfo.Name);
+        Assert.Null(file.PathInfo.FullPath);
         file.Path = Path.Combine(Folder, "c.mp3");
         Assert.Equal(new[] { "c.mp3" }, Names(file.PathInfo));
         file.Device = null;

@@ -95,9 +95,9 @@ namespace MediaManager.ViewModel
 
         private void SetRealValue(T newValue)
         {
-            // Every file is attempted; only those where SetValue reports a change are passed on,
-            // and this may be an empty array.
-            MediaFile[] changedFiles = editableData.Items.Where(i => template.SetValue(i, newValue)).ToArray();
+            // Every file that is not read-only is attempted; only those where SetValue reports a
+            // change are passed on, and this may be an empty array.
+            MediaFile[] changedFiles = editableData.Items.WhereNot(template.IsReadOnly).Where(i => template.SetValue(i, newValue)).ToArray();
             editableData.OnRealValueChanged(template.MoColumn, changedFiles);
         }
 
