@@ -67,7 +67,7 @@ namespace MediaManager.ViewModel
                     // Change value in edited mode and later use this data
                     files.ForEach(i => template.SetEditedValue(i, value));
                 else
-                    SetRealValue(value);
+                    SetRealValue(files, value);
                 OnValueChanged();
             }
         }
@@ -93,11 +93,11 @@ namespace MediaManager.ViewModel
             return default(T);
         }
 
-        private void SetRealValue(T newValue)
+        private void SetRealValue(List<MediaFile> files, T newValue)
         {
             // Every file that is not read-only is attempted; only those where SetValue reports a
             // change are passed on, and this may be an empty array.
-            MediaFile[] changedFiles = editableData.Items.WhereNot(template.IsReadOnly).Where(i => template.SetValue(i, newValue)).ToArray();
+            MediaFile[] changedFiles = files.Where(i => template.SetValue(i, newValue)).ToArray();
             editableData.OnRealValueChanged(template.MoColumn, changedFiles);
         }
 
