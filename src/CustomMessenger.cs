@@ -58,7 +58,7 @@ namespace MediaManager
 		}
 
 		/// <summary>
-		/// This method is not called from anywhere shown.
+		/// Nothing calls this method, so registrations are not counted.
 		/// </summary>
 		[Conditional("DEBUG")]
 		private void IncrementRegisterCounterAndLog()
